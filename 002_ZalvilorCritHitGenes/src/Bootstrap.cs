@@ -1,0 +1,17 @@
+/*
+ * Applies the configured gene stat offsets once, when the game starts up.
+ */
+using Verse;
+using Zalvilor.CritHitGenes;
+
+namespace Zalvilor.CritHitGenes
+{
+    [StaticConstructorOnStartup]
+    internal static class Bootstrap
+    {
+        static Bootstrap()
+        {
+            Config.ApplyGeneStatOffsets();
+        }
+    }
+}
