@@ -30,8 +30,6 @@ namespace Verse
     {
         private static readonly Dictionary<string, T> defs = new Dictionary<string, T>();
 
-        public static IEnumerable<T> AllDefs => defs.Values;
-
         public static void Add(T def) => defs[def.defName] = def;
 
         public static void Remove(T def) => defs.Remove(def.defName);
