@@ -2,7 +2,6 @@
  * Applies the configured gene stat offsets once, when the game starts up.
  */
 using Verse;
-using Zalvilor.CritHitGenes;
 
 namespace Zalvilor.CritHitGenes
 {

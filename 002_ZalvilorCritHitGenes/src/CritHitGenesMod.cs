@@ -20,7 +20,7 @@ namespace Zalvilor.CritHitGenes
             harmony.PatchAll();
             // Shown only if developer mode was saved as on, because MyLog reads the settings
             // loaded just above.
-            MyLog.Message($"[TEST](mod) called => phase: initialized");
+            MyLog.Message("[TEST](mod) called => phase: initialized");
         }
 
         public override string SettingsCategory() => "Zalvilor.CritHitGenes";
