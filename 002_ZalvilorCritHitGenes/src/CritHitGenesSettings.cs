@@ -5,7 +5,6 @@
  * writes the gene definitions.
  */
 using Zalvilor.CritHitGenes.Core;
-using UnityEngine;
 using Verse;
 
 namespace Zalvilor.CritHitGenes
@@ -41,7 +40,7 @@ namespace Zalvilor.CritHitGenes
         /// <summary>
         /// Gates MyLog.Message, so the debug and test output appears only while this is on.
         /// </summary>
-        public bool developerMode = false;
+        public bool developerMode = DefaultDeveloperMode;
 
         public float GetOffset(GeneSpec spec)
         {
@@ -49,18 +48,18 @@ namespace Zalvilor.CritHitGenes
             if (spec == null) return 0f;
             switch (spec.DefName)
             {
-                case "Zalvilor_CritHitGenes_ChanceOffset_PlusPlus": return chancePP;
-                case "Zalvilor_CritHitGenes_ChanceOffset_Plus": return chanceP;
-                case "Zalvilor_CritHitGenes_ChanceOffset_Minus": return chanceM;
-                case "Zalvilor_CritHitGenes_ChanceOffset_MinusMinus": return chanceMM;
-                case "Zalvilor_CritHitGenes_DodgeOffset_PlusPlus": return dodgePP;
-                case "Zalvilor_CritHitGenes_DodgeOffset_Plus": return dodgeP;
-                case "Zalvilor_CritHitGenes_DodgeOffset_Minus": return dodgeM;
-                case "Zalvilor_CritHitGenes_DodgeOffset_MinusMinus": return dodgeMM;
-                case "Zalvilor_CritHitGenes_DamageFactorOffset_PlusPlus": return damagePP;
-                case "Zalvilor_CritHitGenes_DamageFactorOffset_Plus": return damageP;
-                case "Zalvilor_CritHitGenes_DamageFactorOffset_Minus": return damageM;
-                case "Zalvilor_CritHitGenes_DamageFactorOffset_MinusMinus": return damageMM;
+                case GeneOffsetTable.DefNameChancePP: return chancePP;
+                case GeneOffsetTable.DefNameChanceP: return chanceP;
+                case GeneOffsetTable.DefNameChanceM: return chanceM;
+                case GeneOffsetTable.DefNameChanceMM: return chanceMM;
+                case GeneOffsetTable.DefNameDodgePP: return dodgePP;
+                case GeneOffsetTable.DefNameDodgeP: return dodgeP;
+                case GeneOffsetTable.DefNameDodgeM: return dodgeM;
+                case GeneOffsetTable.DefNameDodgeMM: return dodgeMM;
+                case GeneOffsetTable.DefNameDamagePP: return damagePP;
+                case GeneOffsetTable.DefNameDamageP: return damageP;
+                case GeneOffsetTable.DefNameDamageM: return damageM;
+                case GeneOffsetTable.DefNameDamageMM: return damageMM;
                 // A defName that is not listed here falls back to the spec's own default, so such
                 // a gene cannot be changed from the settings screen.
                 default: return spec.DefaultValue;
