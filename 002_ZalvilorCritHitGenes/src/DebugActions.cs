@@ -44,9 +44,9 @@ namespace Zalvilor.CritHitGenes
         {
             if (p == null) return;
             // Stats are looked up by name, and a missing stat shows as NaN instead of throwing.
-            float dodge = ResolveStatValue(p, "Zalvilor_CriticalHitDodge");
-            float chance = ResolveStatValue(p, "Zalvilor_CriticalHitChance");
-            float damageFactor = ResolveStatValue(p, "Zalvilor_CriticalHitDamageFactor");
+            float dodge = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatDodgeName);
+            float chance = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatChanceName);
+            float damageFactor = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatDamageFactorName);
 
             string genes = "(none)";
             if (p.genes != null)
