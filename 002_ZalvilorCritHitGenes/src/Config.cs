@@ -7,6 +7,7 @@
 using System.Collections.Generic;
 using RimWorld;
 using Verse;
+using Zalvilor.CritHitGenes.Core;
 
 namespace Zalvilor.CritHitGenes
 {
@@ -16,13 +17,13 @@ namespace Zalvilor.CritHitGenes
         public static void ApplyGeneStatOffsets()
         {
             var settings = CritHitGenesMod.Settings;
-            foreach (var spec in Zalvilor.CritHitGenes.Core.GeneOffsetTable.All)
+            foreach (var spec in GeneOffsetTable.All)
             {
                 ApplyOne(spec, settings.GetOffset(spec));
             }
         }
 
-        private static void ApplyOne(Zalvilor.CritHitGenes.Core.GeneSpec spec, float value)
+        private static void ApplyOne(GeneSpec spec, float value)
         {
             var stat = DefDatabase<StatDef>.GetNamed(spec.StatDefName, false);
             // Lookups use the non-throwing GetNamed, so a missing def is skipped with a warning.

@@ -9,6 +9,7 @@ using LudeonTK;
 using RimWorld;
 using System.Linq;
 using Verse;
+using Zalvilor.CritHitGenes.Core;
 
 namespace Zalvilor.CritHitGenes
 {
@@ -19,7 +20,7 @@ namespace Zalvilor.CritHitGenes
         public static void DumpModState()
         {
             var settings = CritHitGenesMod.Settings;
-            foreach (var spec in Zalvilor.CritHitGenes.Core.GeneOffsetTable.All)
+            foreach (var spec in GeneOffsetTable.All)
             {
                 float v = settings.GetOffset(spec);
                 // Reports what GetOffset would write, not what the gene definition currently
@@ -32,7 +33,7 @@ namespace Zalvilor.CritHitGenes
         [DebugAction("Zalvilor.CritHitGenes", "Dump gene stat offsets", actionType = DebugActionType.Action)]
         public static void DumpGeneStatOffsets()
         {
-            foreach (var spec in Zalvilor.CritHitGenes.Core.GeneOffsetTable.All)
+            foreach (var spec in GeneOffsetTable.All)
             {
                 DumpOne(spec);
             }
@@ -44,9 +45,9 @@ namespace Zalvilor.CritHitGenes
         {
             if (p == null) return;
             // Stats are looked up by name, and a missing stat shows as NaN instead of throwing.
-            float dodge = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatDodgeName);
-            float chance = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatChanceName);
-            float damageFactor = ResolveStatValue(p, Zalvilor.CritHitGenes.Core.GeneOffsetTable.StatDamageFactorName);
+            float dodge = ResolveStatValue(p, GeneOffsetTable.StatDodgeName);
+            float chance = ResolveStatValue(p, GeneOffsetTable.StatChanceName);
+            float damageFactor = ResolveStatValue(p, GeneOffsetTable.StatDamageFactorName);
 
             string genes = "(none)";
             if (p.genes != null)
@@ -54,7 +55,7 @@ namespace Zalvilor.CritHitGenes
                 // Lists only genes whose defName GeneOffsetTable.Find recognises. A pawn with no
                 // genes tracker, or with none of these genes, reports "(none)".
                 var hits = p.genes.GenesListForReading
-                    .Where(g => g.def != null && Zalvilor.CritHitGenes.Core.GeneOffsetTable.Find(g.def.defName) != null)
+                    .Where(g => g.def != null && GeneOffsetTable.Find(g.def.defName) != null)
                     .Select(g => g.def.defName)
                     .ToList();
                 if (hits.Count > 0) genes = string.Join(",", hits);
@@ -71,7 +72,7 @@ namespace Zalvilor.CritHitGenes
             return sd != null ? p.GetStatValue(sd) : float.NaN;
         }
 
-        private static void DumpOne(Zalvilor.CritHitGenes.Core.GeneSpec spec)
+        private static void DumpOne(GeneSpec spec)
         {
             var def = DefDatabase<GeneDef>.GetNamed(spec.DefName, false);
             if (def == null)

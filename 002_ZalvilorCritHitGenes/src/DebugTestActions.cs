@@ -8,6 +8,7 @@ using System;
 using LudeonTK;
 using RimWorld;
 using Verse;
+using Zalvilor.CritHitGenes.Core;
 
 namespace Zalvilor.CritHitGenes
 {
@@ -19,7 +20,7 @@ namespace Zalvilor.CritHitGenes
         {
             var settings = CritHitGenesMod.Settings;
             bool allOk = true;
-            foreach (var spec in Zalvilor.CritHitGenes.Core.GeneOffsetTable.All)
+            foreach (var spec in GeneOffsetTable.All)
             {
                 // &= still calls AssertOffset for every spec, so each gene is logged even after an
                 // earlier failure.
@@ -28,7 +29,7 @@ namespace Zalvilor.CritHitGenes
             MyLog.Message($"[TEST](verify-all-offsets) return => result: {(allOk ? "OK" : "FAIL")}");
         }
 
-        private static bool AssertOffset(Zalvilor.CritHitGenes.Core.GeneSpec spec, float expected)
+        private static bool AssertOffset(GeneSpec spec, float expected)
         {
             var def = DefDatabase<GeneDef>.GetNamed(spec.DefName, false);
             if (def == null)
