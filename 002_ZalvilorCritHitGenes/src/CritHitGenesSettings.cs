@@ -16,24 +16,24 @@ namespace Zalvilor.CritHitGenes
         /// reads the field in GetOffset. For example, PP is read by the PlusPlus gene and MM by the
         /// MinusMinus gene.
         /// </summary>
-        public float chancePP = 0.05f;
-        public float chanceP = 0.03f;
-        public float chanceM = -0.03f;
-        public float chanceMM = -0.05f;
+        public float chancePP = GeneOffsetTable.DefaultChancePP;
+        public float chanceP = GeneOffsetTable.DefaultChanceP;
+        public float chanceM = GeneOffsetTable.DefaultChanceM;
+        public float chanceMM = GeneOffsetTable.DefaultChanceMM;
 
-        public float dodgePP = 0.05f;
-        public float dodgeP = 0.03f;
-        public float dodgeM = -0.03f;
-        public float dodgeMM = -0.05f;
+        public float dodgePP = GeneOffsetTable.DefaultDodgePP;
+        public float dodgeP = GeneOffsetTable.DefaultDodgeP;
+        public float dodgeM = GeneOffsetTable.DefaultDodgeM;
+        public float dodgeMM = GeneOffsetTable.DefaultDodgeMM;
 
         /// <summary>
         /// Damage values are plain numbers, not fractions; the settings screen shows them with two
         /// decimals.
         /// </summary>
-        public float damagePP = 1f;
-        public float damageP = 0.5f;
-        public float damageM = -0.5f;
-        public float damageMM = -1f;
+        public float damagePP = GeneOffsetTable.DefaultDamagePP;
+        public float damageP = GeneOffsetTable.DefaultDamageP;
+        public float damageM = GeneOffsetTable.DefaultDamageM;
+        public float damageMM = GeneOffsetTable.DefaultDamageMM;
 
         private const bool DefaultDeveloperMode = false;
 
@@ -72,9 +72,9 @@ namespace Zalvilor.CritHitGenes
         /// </summary>
         public void ResetToDefaults()
         {
-            chancePP = 0.05f; chanceP = 0.03f; chanceM = -0.03f; chanceMM = -0.05f;
-            dodgePP = 0.05f; dodgeP = 0.03f; dodgeM = -0.03f; dodgeMM = -0.05f;
-            damagePP = 1f; damageP = 0.5f; damageM = -0.5f; damageMM = -1f;
+            chancePP = GeneOffsetTable.DefaultChancePP; chanceP = GeneOffsetTable.DefaultChanceP; chanceM = GeneOffsetTable.DefaultChanceM; chanceMM = GeneOffsetTable.DefaultChanceMM;
+            dodgePP = GeneOffsetTable.DefaultDodgePP; dodgeP = GeneOffsetTable.DefaultDodgeP; dodgeM = GeneOffsetTable.DefaultDodgeM; dodgeMM = GeneOffsetTable.DefaultDodgeMM;
+            damagePP = GeneOffsetTable.DefaultDamagePP; damageP = GeneOffsetTable.DefaultDamageP; damageM = GeneOffsetTable.DefaultDamageM; damageMM = GeneOffsetTable.DefaultDamageMM;
             developerMode = DefaultDeveloperMode;
         }
 
@@ -83,18 +83,18 @@ namespace Zalvilor.CritHitGenes
             base.ExposeData();
             // The key strings are what the saved settings file holds. Renaming one drops its saved
             // value, and a key missing from the file loads the default given here.
-            Scribe_Values.Look(ref chancePP, "chancePP", 0.05f);
-            Scribe_Values.Look(ref chanceP, "chanceP", 0.03f);
-            Scribe_Values.Look(ref chanceM, "chanceM", -0.03f);
-            Scribe_Values.Look(ref chanceMM, "chanceMM", -0.05f);
-            Scribe_Values.Look(ref dodgePP, "dodgePP", 0.05f);
-            Scribe_Values.Look(ref dodgeP, "dodgeP", 0.03f);
-            Scribe_Values.Look(ref dodgeM, "dodgeM", -0.03f);
-            Scribe_Values.Look(ref dodgeMM, "dodgeMM", -0.05f);
-            Scribe_Values.Look(ref damagePP, "damagePP", 1f);
-            Scribe_Values.Look(ref damageP, "damageP", 0.5f);
-            Scribe_Values.Look(ref damageM, "damageM", -0.5f);
-            Scribe_Values.Look(ref damageMM, "damageMM", -1f);
+            Scribe_Values.Look(ref chancePP, "chancePP", GeneOffsetTable.DefaultChancePP);
+            Scribe_Values.Look(ref chanceP, "chanceP", GeneOffsetTable.DefaultChanceP);
+            Scribe_Values.Look(ref chanceM, "chanceM", GeneOffsetTable.DefaultChanceM);
+            Scribe_Values.Look(ref chanceMM, "chanceMM", GeneOffsetTable.DefaultChanceMM);
+            Scribe_Values.Look(ref dodgePP, "dodgePP", GeneOffsetTable.DefaultDodgePP);
+            Scribe_Values.Look(ref dodgeP, "dodgeP", GeneOffsetTable.DefaultDodgeP);
+            Scribe_Values.Look(ref dodgeM, "dodgeM", GeneOffsetTable.DefaultDodgeM);
+            Scribe_Values.Look(ref dodgeMM, "dodgeMM", GeneOffsetTable.DefaultDodgeMM);
+            Scribe_Values.Look(ref damagePP, "damagePP", GeneOffsetTable.DefaultDamagePP);
+            Scribe_Values.Look(ref damageP, "damageP", GeneOffsetTable.DefaultDamageP);
+            Scribe_Values.Look(ref damageM, "damageM", GeneOffsetTable.DefaultDamageM);
+            Scribe_Values.Look(ref damageMM, "damageMM", GeneOffsetTable.DefaultDamageMM);
             Scribe_Values.Look(ref developerMode, "developerMode", DefaultDeveloperMode);
         }
     }
